@@ -55,6 +55,7 @@ namespace ChinaZuocheApp
         {
             Load = true;
             Visibility = System.Windows.Visibility.Visible;
+            NewsViewModel_Loaded(new object(), new RoutedEventArgs());
         }
 
         private void NewsViewModel_Loaded(object sender, RoutedEventArgs e)
