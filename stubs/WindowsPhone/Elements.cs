@@ -54,7 +54,6 @@ namespace System.Windows
 
     public enum MessageBoxResult
     {
-        None,
         OK
     }
 
