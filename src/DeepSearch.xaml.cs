@@ -13,7 +13,7 @@ namespace ChinaZuocheApp
     public partial class DeepSearch : PhoneApplicationPage
     {        
         private int num = 0;
-        private ViewModels.DeepViewModel NewsMV { get; set; }
+        private ViewModels.DeepViewModel DeepMV { get; set; }
         private Boolean Load { get; set; }
         public string Si { get; set; }
         public string Di { get; set; }
@@ -47,33 +47,33 @@ namespace ChinaZuocheApp
                 tbAdress.Text = Adr;
                 Load = true;
                 Visibility = System.Windows.Visibility.Visible;
-                NewsMV = new ViewModels.DeepViewModel();
-                NewsViewModel_Loaded(new object(), new RoutedEventArgs());
+                DeepMV = new ViewModels.DeepViewModel();
+                DeepViewModel_Loaded(new object(), new RoutedEventArgs());
             }
         }
         public void LoadComponent()
         {
             Load = true;
             Visibility = System.Windows.Visibility.Visible;
-            NewsViewModel_Loaded(new object(), new RoutedEventArgs());
+            DeepViewModel_Loaded(new object(), new RoutedEventArgs());
         }
 
-        private void NewsViewModel_Loaded(object sender, RoutedEventArgs e)
+        private void DeepViewModel_Loaded(object sender, RoutedEventArgs e)
         {
-            if (!NewsMV.IsDataLoaded && Load == true)
+            if (!DeepMV.IsDataLoaded && Load == true)
             {
-                NewsMV.Loaded += NewsViewModel_Loaded;
-                NewsMV.LoadChannel(Si, Di, AdrID);
+                DeepMV.Loaded += DeepViewModel_Loaded;
+                DeepMV.LoadChannel(Si, Di, AdrID);
                 if (num == 0)
                 {
-                    listSi.ItemsSource = NewsMV.mySiList;
-                    listDi.ItemsSource = NewsMV.myDiList;
+                    listSi.ItemsSource = DeepMV.mySiList;
+                    listDi.ItemsSource = DeepMV.myDiList;
                 }
                 num++;
             }
         }
 
-        private void NewsViewModel_Loaded(object sender, EventArgs e)
+        private void DeepViewModel_Loaded(object sender, EventArgs e)
         {
             //更新用户界面
             this.Dispatcher.BeginInvoke(() =>

@@ -23,20 +23,20 @@ namespace ChinaZuocheApp
         {
             Load = true;
             Visibility = System.Windows.Visibility.Visible;
-            NewsViewModel_Loaded(new object(), new RoutedEventArgs());
+            CityViewModel_Loaded(new object(), new RoutedEventArgs());
         }
 
-        private void NewsViewModel_Loaded(object sender, RoutedEventArgs e)
+        private void CityViewModel_Loaded(object sender, RoutedEventArgs e)
         {
             if (!CityMV.IsDataLoaded && Load == true)
             {
-                CityMV.Loaded += NewsViewModel_Loaded;
+                CityMV.Loaded += CityViewModel_Loaded;
                 CityMV.LoadChannel();
                 listCity.ItemsSource = CityMV.timelineList;
             }
         }
 
-        private void NewsViewModel_Loaded(object sender, EventArgs e)
+        private void CityViewModel_Loaded(object sender, EventArgs e)
         {
             //更新用户界面
             this.Dispatcher.BeginInvoke(() =>
@@ -73,7 +73,7 @@ namespace ChinaZuocheApp
                 btnSearch.IsEnabled = false;
                 SystemTray.SetProgressIndicator(this, prog);
                 Visibility = System.Windows.Visibility.Visible;
-                NewsViewModel_Loaded(new object(), new RoutedEventArgs());
+                CityViewModel_Loaded(new object(), new RoutedEventArgs());
             }
         }
         private void listCity_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -39,30 +39,30 @@ namespace ChinaZuocheApp
 
             SystemTray.SetProgressIndicator(this, prog);
             Visibility = System.Windows.Visibility.Visible;
-            CatMV = new ViewModels.ResultViewModel();
-            CatViewModel_Loaded(new object(), new RoutedEventArgs());
+            ResultMV = new ViewModels.ResultViewModel();
+            ResultViewModel_Loaded(new object(), new RoutedEventArgs());
         }
-        private ViewModels.ResultViewModel CatMV { get; set; }
+        private ViewModels.ResultViewModel ResultMV { get; set; }
         private string Cat { get; set; }
         private Boolean Load { get; set; }
         public void LoadComponent()
         {
             Load = true;
             Visibility = System.Windows.Visibility.Visible;
-            CatViewModel_Loaded(new object(), new RoutedEventArgs());
+            ResultViewModel_Loaded(new object(), new RoutedEventArgs());
         }
 
-        private void CatViewModel_Loaded(object sender, RoutedEventArgs e)
+        private void ResultViewModel_Loaded(object sender, RoutedEventArgs e)
         {
-            if (!CatMV.IsDataLoaded && Load == true)
+            if (!ResultMV.IsDataLoaded && Load == true)
             {
-                CatMV.Loaded += CatViewModel_Loaded;
-                CatMV.LoadChannel(si,di,m);
-                lbResult.ItemsSource = CatMV.resultList;
+                ResultMV.Loaded += ResultViewModel_Loaded;
+                ResultMV.LoadChannel(si,di,m);
+                lbResult.ItemsSource = ResultMV.resultList;
             }
         }
 
-        private void CatViewModel_Loaded(object sender, EventArgs e)
+        private void ResultViewModel_Loaded(object sender, EventArgs e)
         {
             //更新用户界面
             this.Dispatcher.BeginInvoke(() =>
