@@ -14,7 +14,7 @@ namespace ChinaZuocheApp.ViewModels
 {
     public class CityViewModel
     {
-        private event EventHandler _loaded;
+        private EventHandler _loaded;
         //列表
         public ObservableCollection<CityViewModelItem> timelineList;
         public CityViewModel()

@@ -115,20 +115,16 @@ namespace ChinaZuocheApp.ViewModels
         public event EventHandler Loaded
         {
             add
-            {                
-                {
-                    EventHandler handler;
-                    EventHandler newHandler = null;
-                    do { handler = _loaded; newHandler = (EventHandler)Delegate.Combine(handler, value); } while (Interlocked.CompareExchange(ref _loaded, newHandler, handler) != handler);
-                }
+            {
+                EventHandler handler;
+                EventHandler newHandler = null;
+                do { handler = _loaded; newHandler = (EventHandler)Delegate.Combine(handler, value); } while (Interlocked.CompareExchange(ref _loaded, newHandler, handler) != handler);
             }
             remove
-            {         
-                {
-                    EventHandler handler;
-                    EventHandler newHandler = null;
-                    do { handler = _loaded; newHandler = (EventHandler)Delegate.Remove(handler, value); } while (Interlocked.CompareExchange(ref _loaded, newHandler, handler) != handler);
-                }
+            {
+                EventHandler handler;
+                EventHandler newHandler = null;
+                do { handler = _loaded; newHandler = (EventHandler)Delegate.Remove(handler, value); } while (Interlocked.CompareExchange(ref _loaded, newHandler, handler) != handler);
             }
         }
     }

@@ -105,19 +105,15 @@ namespace ChinaZuocheApp.ViewModels
         {
             add
             {
-                {
-                    EventHandler handler;
-                    EventHandler newHandler = null;
-                    do { handler = _loaded; newHandler = (EventHandler)Delegate.Combine(handler, value); } while (Interlocked.CompareExchange(ref _loaded, newHandler, handler) != handler);
-                }
+                EventHandler handler;
+                EventHandler newHandler = null;
+                do { handler = _loaded; newHandler = (EventHandler)Delegate.Combine(handler, value); } while (Interlocked.CompareExchange(ref _loaded, newHandler, handler) != handler);
             }
             remove
             {
-                {
-                    EventHandler handler;
-                    EventHandler newHandler = null;
-                    do { handler = _loaded; newHandler = (EventHandler)Delegate.Remove(handler, value); } while (Interlocked.CompareExchange(ref _loaded, newHandler, handler) != handler);
-                }
+                EventHandler handler;
+                EventHandler newHandler = null;
+                do { handler = _loaded; newHandler = (EventHandler)Delegate.Remove(handler, value); } while (Interlocked.CompareExchange(ref _loaded, newHandler, handler) != handler);
             }
         }
     }
