@@ -117,7 +117,7 @@ namespace ChinaZuocheApp
             try
             {
                 System.Runtime.Serialization.Json.DataContractJsonSerializer serializer = new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(JsonResult));
-                var list = (serializer.ReadObject(e.Result) as JsonResult);
+                var list = serializer.ReadObject(e.Result) as JsonResult;
                 if (list.result == "1")
                 {
                     NavigationService.Navigate(new Uri("/DeepSearch.xaml?si=" + tbSi.Text + "&di=" + tbDi.Text + "&adr=" + Adr + "&adrID=" + AdrID, UriKind.Relative));
